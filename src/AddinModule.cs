@@ -13,7 +13,6 @@ using System.Security.Permissions;
 using Microsoft.Win32;
 
 using AddinExpress.MSO;
-using AddinExpress.OL;
 
 
 namespace PelroVo

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Extensibility;
 using System.Xml.Serialization;
 using AddinExpress.MSO;
-using AddinExpress.OL;
 
 using Microsoft.Win32;
 
