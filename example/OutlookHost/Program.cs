@@ -196,15 +196,17 @@ static class Program
 		return list != null && index >= 0 ? list.Images[index] : null;
 	}
 
+	// As Outlook does, the host outlives an add-in's exception and shows it.
 	static void Clicked( Action click)
 	{
 		try
 		{
 			click();
 		}
-		finally
+		catch ( Exception e)
 		{
-			refresh();
+			MessageBox.Show( e.Message, "Add-in error");
 		}
+		refresh();
 	}
 }
