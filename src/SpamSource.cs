@@ -54,7 +54,7 @@ namespace SpamSource
 				File.WriteAllText( path, Regex.Replace( File.ReadAllText( path), "\r?\n", "\r\n"));
 		}
 
-		public bool SendSingleReport( ArrayList items, Outlook._Application application, Settings settings, string address_list, bool display)
+		public bool SendSingleReport( ArrayList items, Outlook._Application application, Settings settings, string address_list, bool reserved)
 		{
 			try
 			{
@@ -65,11 +65,7 @@ namespace SpamSource
 				foreach ( string path in items)
 					report.Attachments.Add( path);
 				report.DeleteAfterSubmit = !settings.sent_items;
-
-				if ( display)
-					report.Display( false);
-				else
-					report.Send();
+				report.Send();
 				LogThis.Log.LogThis( "Report of " + items.Count + " message(s) sent to " + address_list, LogThis.eloglevel.lg_verbose);
 				return true;
 			}

@@ -34,7 +34,7 @@ namespace AddinExpress.MSO
 	public delegate void ADXOlInspector_EventHandler( object sender, object inspector, string folderName);
 	public delegate void ADXRibbonOnAction_EventHandler( object sender, IRibbonControl control, bool pressed);
 	public enum ADXOfficeHostApp { ohaOutlook }
-	public enum ADXMsoButtonStyle { adxMsoButtonAutomatic, adxMsoButtonIcon }
+	public enum ADXMsoButtonStyle { adxMsoButtonIcon }
 	public enum ADXRibbons : long { }
 
 	public interface IRibbonControl
