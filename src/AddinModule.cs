@@ -109,31 +109,35 @@ namespace PelroVo
 			}
 
 			securityMgr.DisableOOMWarnings = true;
-
-			ArrayList processedItems = spamClass.ProcessSelectedMessages( selection, AppSettings, tempFolder);
-			if ( processedItems.Count > 0)
+			try
 			{
-				spamClass.RepairMessages( processedItems, this.OutlookApp, AppSettings);
-
-				bool success = spamClass.SendSingleReport( processedItems, this.OutlookApp, AppSettings, AppSettings.address_list, false);
-				if ( success == true)
+				ArrayList processedItems = spamClass.ProcessSelectedMessages( selection, AppSettings, tempFolder);
+				if ( processedItems.Count > 0)
 				{
-					if ( AppSettings.acknowledge == true)
-					{
-						AcknowledgeDlg acknDlg = new AcknowledgeDlg();
-						if ( acknDlg.ShowDialog() == DialogResult.OK)
-						{
-							AppSettings.acknowledge = !acknDlg.TurnOffDlg.Checked;
-							
-							SaveUserSettings( AppSettings);
-						}
-					}
+					spamClass.RepairMessages( processedItems, this.OutlookApp, AppSettings);
 
-					spamClass.PostProcessMessages( selection, _destFldr, AppSettings);
+					bool success = spamClass.SendSingleReport( processedItems, this.OutlookApp, AppSettings, AppSettings.address_list, false);
+					if ( success == true)
+					{
+						if ( AppSettings.acknowledge == true)
+						{
+							AcknowledgeDlg acknDlg = new AcknowledgeDlg();
+							if ( acknDlg.ShowDialog() == DialogResult.OK)
+							{
+								AppSettings.acknowledge = !acknDlg.TurnOffDlg.Checked;
+							
+								SaveUserSettings( AppSettings);
+							}
+						}
+
+						spamClass.PostProcessMessages( selection, _destFldr, AppSettings);
+					}
 				}
 			}
-
-			securityMgr.DisableOOMWarnings = false;
+			finally
+			{
+				securityMgr.DisableOOMWarnings = false;
+			}
 		}
 
 		private void OnClickButton2(object sender)
@@ -147,56 +151,60 @@ namespace PelroVo
 			LogThis.Log.LogThis( "Retrieved Current Mail Item", LogThis.eloglevel.lg_verbose);
 
 			securityMgr.DisableOOMWarnings = true;
-
-			ArrayList processedItems = spamClass.ProcessSingleMessage( ( object ) item, AppSettings);
-
-			LogThis.Log.LogThis( "Processed Single Mail Item", LogThis.eloglevel.lg_verbose);
-
-			if ( processedItems.Count > 0)
+			try
 			{
-				spamClass.RepairMessages( processedItems, this.OutlookApp, AppSettings);
-				LogThis.Log.LogThis( "Repair Current Mail Item", LogThis.eloglevel.lg_verbose);
+				ArrayList processedItems = spamClass.ProcessSingleMessage( ( object ) item, AppSettings);
 
-				bool success = spamClass.SendSingleReport( processedItems, this.OutlookApp, AppSettings, AppSettings.address_list, false);
-				if ( success == true)
+				LogThis.Log.LogThis( "Processed Single Mail Item", LogThis.eloglevel.lg_verbose);
+
+				if ( processedItems.Count > 0)
 				{
-					string message = "Single Message successfully reported";
-					if ( AppSettings.acknowledge == true)
+					spamClass.RepairMessages( processedItems, this.OutlookApp, AppSettings);
+					LogThis.Log.LogThis( "Repair Current Mail Item", LogThis.eloglevel.lg_verbose);
+
+					bool success = spamClass.SendSingleReport( processedItems, this.OutlookApp, AppSettings, AppSettings.address_list, false);
+					if ( success == true)
 					{
-						AcknowledgeDlg acknDlg = new AcknowledgeDlg();
-						if ( acknDlg.ShowDialog() == DialogResult.OK)
+						string message = "Single Message successfully reported";
+						if ( AppSettings.acknowledge == true)
 						{
-							AppSettings.acknowledge = !acknDlg.TurnOffDlg.Checked;
+							AcknowledgeDlg acknDlg = new AcknowledgeDlg();
+							if ( acknDlg.ShowDialog() == DialogResult.OK)
+							{
+								AppSettings.acknowledge = !acknDlg.TurnOffDlg.Checked;
 							
-							SaveUserSettings( AppSettings);
+								SaveUserSettings( AppSettings);
+							}
 						}
+
+						LogThis.Log.LogThis( message, LogThis.eloglevel.lg_verbose);
 					}
 
-					LogThis.Log.LogThis( message, LogThis.eloglevel.lg_verbose);
-				}
-
-				if ( AppSettings.post_process == 1)
-				{
-					item.Delete();
-					LogThis.Log.LogThis( "Single Message Deleted", LogThis.eloglevel.lg_verbose);
-				}
-				else if ( AppSettings.post_process == 2)
-				{
-					if ( _destFldr != null)
+					if ( AppSettings.post_process == 1)
 					{
-						item.Move( _destFldr);
-						LogThis.Log.LogThis( "Single Message Moved", LogThis.eloglevel.lg_verbose);
+						item.Delete();
+						LogThis.Log.LogThis( "Single Message Deleted", LogThis.eloglevel.lg_verbose);
 					}
-					else
-						MessageBox.Show( PelroVo.Properties.Resources.Move_Folder_Not_Found);
+					else if ( AppSettings.post_process == 2)
+					{
+						if ( _destFldr != null)
+						{
+							item.Move( _destFldr);
+							LogThis.Log.LogThis( "Single Message Moved", LogThis.eloglevel.lg_verbose);
+						}
+						else
+							MessageBox.Show( PelroVo.Properties.Resources.Move_Folder_Not_Found);
+					}
+				}
+				else
+				{
+					LogThis.Log.LogThis( "No mail items processed.", LogThis.eloglevel.lg_error);
 				}
 			}
-			else
+			finally
 			{
-				LogThis.Log.LogThis( "No mail items processed.", LogThis.eloglevel.lg_error);
+				securityMgr.DisableOOMWarnings = false;
 			}
-
-			securityMgr.DisableOOMWarnings = false;
 		}
 
 		private void AddinModule_AddinInitialize(object sender, System.EventArgs e)

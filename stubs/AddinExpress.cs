@@ -20,10 +20,13 @@ namespace Extensibility
 
 namespace AddinExpress.Outlook
 {
-	// Outlook's object model warnings: the stand-in Outlook has none to turn off.
+	// Outlook's object model warnings: the stand-in Outlook has none to turn off, but the switch is
+	// kept as Outlook keeps it, once for the whole process.
 	public class SecurityManager
 	{
-		public bool DisableOOMWarnings;
+		static bool disabled;
+
+		public bool DisableOOMWarnings { get { return disabled; } set { disabled = value; } }
 	}
 }
 

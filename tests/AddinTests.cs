@@ -164,6 +164,25 @@ public class AddinTests : IDisposable
 	}
 
 	[Fact]
+	public void AReportThatFailsTurnsTheSecurityWarningsBackOn()
+	{
+		Start();
+		// A folder where the copy of the message is saved makes saving it fail.
+		Environment.SetEnvironmentVariable( "TEMP", Path.GetTempPath());
+		string copy = Path.Combine( Path.GetTempPath(), "PelroVo_report_0.eml");
+		File.Delete( copy);
+		Directory.CreateDirectory( copy);
+		Select( 1);
+		Record.Exception( () => Button<ADXOlExplorerCommandBar>( "Report Spam").Execute());
+		bool offAfterExplorer = new AddinExpress.Outlook.SecurityManager().DisableOOMWarnings;
+		inbox.Items[0].Display( false);
+		Record.Exception( () => Button<ADXOlInspectorCommandBar>( "Report Spam").Execute());
+		Directory.Delete( copy);
+		Assert.False( offAfterExplorer);
+		Assert.False( new AddinExpress.Outlook.SecurityManager().DisableOOMWarnings);
+	}
+
+	[Fact]
 	public void ReportFromOpenMessageDeletesItOrFindsNoMoveFolder()
 	{
 		Start( 1);
