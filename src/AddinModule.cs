@@ -178,22 +178,22 @@ namespace PelroVo
 						}
 
 						LogThis.Log.LogThis( message, LogThis.eloglevel.lg_verbose);
-					}
 
-					if ( AppSettings.post_process == 1)
-					{
-						item.Delete();
-						LogThis.Log.LogThis( "Single Message Deleted", LogThis.eloglevel.lg_verbose);
-					}
-					else if ( AppSettings.post_process == 2)
-					{
-						if ( _destFldr != null)
+						if ( AppSettings.post_process == 1)
 						{
-							item.Move( _destFldr);
-							LogThis.Log.LogThis( "Single Message Moved", LogThis.eloglevel.lg_verbose);
+							item.Delete();
+							LogThis.Log.LogThis( "Single Message Deleted", LogThis.eloglevel.lg_verbose);
 						}
-						else
-							MessageBox.Show( PelroVo.Properties.Resources.Move_Folder_Not_Found);
+						else if ( AppSettings.post_process == 2)
+						{
+							if ( _destFldr != null)
+							{
+								item.Move( _destFldr);
+								LogThis.Log.LogThis( "Single Message Moved", LogThis.eloglevel.lg_verbose);
+							}
+							else
+								MessageBox.Show( PelroVo.Properties.Resources.Move_Folder_Not_Found);
+						}
 					}
 				}
 				else

@@ -183,7 +183,7 @@ public class AddinTests : IDisposable
 	}
 
 	[Fact]
-	public void ReportFromOpenMessageDeletesItOrFindsNoMoveFolder()
+	public void ReportFromOpenMessageDeletesItWhenSentOrFindsNoMoveFolder()
 	{
 		Start( 1);
 		inbox.Items[0].Display( false);
@@ -195,6 +195,11 @@ public class AddinTests : IDisposable
 		inbox.Items[0].Display( false);
 		Button<ADXOlInspectorCommandBar>( "Report Spam").Execute();
 		Assert.Contains( Resource( "Move_Folder_Not_Found"), shown.ToString());
+		Assert.Equal( 2, inbox.Items.Count);
+
+		module.AppSettings.post_process = 1;
+		module.AppSettings.address_list = "";
+		Button<ADXOlInspectorCommandBar>( "Report Spam").Execute();
 		Assert.Equal( 2, inbox.Items.Count);
 	}
 
