@@ -271,8 +271,14 @@ namespace PelroVo
 			{
 				XmlSerializer rciser = new XmlSerializer( typeof( RciSettings));
 				tr = new System.IO.StreamReader( path + "user.config");
-				RciSettings = ( RciSettings ) rciser.Deserialize( tr);
-				tr.Close();
+				try
+				{
+					RciSettings = ( RciSettings ) rciser.Deserialize( tr);
+				}
+				finally
+				{
+					tr.Close();
+				}
 
 				this.AppSettings.entryid = RciSettings.Entryid;
 				this.AppSettings.storeid = RciSettings.Storeid;
@@ -489,34 +495,36 @@ namespace PelroVo
 			try
 			{
 				XmlSerializer ser = new XmlSerializer( typeof( Updates));
-				WebClient web = new WebClient();
-
-				web.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
-				System.IO.Stream s = web.OpenRead( "http://www.pelrovo.example/plugin/outlook/version.xml");
-				if ( s != null)
+				using ( WebClient web = new WebClient())
 				{
-					System.IO.TextReader tr = new System.IO.StreamReader( s);
-				
-					Updates UpdateConfig = ( Updates ) ser.Deserialize( tr);
+					web.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
+					System.IO.Stream s = web.OpenRead( "http://www.pelrovo.example/plugin/outlook/version.xml");
+					if ( s != null)
+					{
+						using ( System.IO.TextReader tr = new System.IO.StreamReader( s))
+						{
+							Updates UpdateConfig = ( Updates ) ser.Deserialize( tr);
 
-					if ( UpdateConfig.Url == null ||
-						 UpdateConfig.Version == null)
-						return false;
+							if ( UpdateConfig.Url == null ||
+								 UpdateConfig.Version == null)
+								return false;
 
-					if ( UpdateConfig.Url.Length == 0 ||
-						 UpdateConfig.Version.Length == 0)
-						return false;
+							if ( UpdateConfig.Url.Length == 0 ||
+								 UpdateConfig.Version.Length == 0)
+								return false;
 
-					Uri updateUri;
-					if ( !Uri.TryCreate( UpdateConfig.Url, UriKind.Absolute, out updateUri) ||
-						 ( updateUri.Scheme != Uri.UriSchemeHttp && updateUri.Scheme != Uri.UriSchemeHttps))
-						return false;
+							Uri updateUri;
+							if ( !Uri.TryCreate( UpdateConfig.Url, UriKind.Absolute, out updateUri) ||
+								 ( updateUri.Scheme != Uri.UriSchemeHttp && updateUri.Scheme != Uri.UriSchemeHttps))
+								return false;
 
-					sVersion = UpdateConfig.Version;
-					sUrl = UpdateConfig.Url;
+							sVersion = UpdateConfig.Version;
+							sUrl = UpdateConfig.Url;
 
-					s.Close();
-					tr.Close();
+							s.Close();
+							tr.Close();
+						}
+					}
 				}
 			}
 			catch ( System.Exception exc)

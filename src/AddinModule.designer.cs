@@ -266,7 +266,8 @@ namespace PelroVo
 			int infolen = 39;
 			StringBuilder info = new StringBuilder(infolen);
 
-			MsiGetProductInfo( product, property, info, ref infolen);
+			if ( MsiGetProductInfo( product, property, info, ref infolen) != 0)
+				return "";
 
 			return info.ToString();
 		}
