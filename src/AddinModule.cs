@@ -498,7 +498,7 @@ namespace PelroVo
 				using ( WebClient web = new WebClient())
 				{
 					web.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
-					System.IO.Stream s = web.OpenRead( "http://www.pelrovo.example/plugin/outlook/version.xml");
+					System.IO.Stream s = web.OpenRead( "https://www.pelrovo.example/plugin/outlook/version.xml");
 					if ( s != null)
 					{
 						using ( System.IO.TextReader tr = new System.IO.StreamReader( s))

@@ -1,9 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -86,6 +89,25 @@ public class AddinTests : IDisposable
 	}
 
 	void Select( int count) { app.ActiveExplorer().Selection.AddRange( inbox.Items.Take( count)); }
+
+	// The update server's certificate for www.pelrovo.example, made for the tests, trusted by them alone.
+	static readonly X509Certificate2 certificate = Certificate();
+
+	static X509Certificate2 Certificate()
+	{
+		string pem = Path.GetTempFileName();
+		Process.Start( new ProcessStartInfo( "sh", "-c 'openssl req -x509 -newkey rsa:2048 -nodes -subj /CN=www.pelrovo.example -keyout " + pem + " -out " + pem + ".crt"
+			+ " && openssl pkcs12 -export -passout pass: -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1 -inkey " + pem + " -in " + pem + ".crt -out " + pem + ".pfx'") { UseShellExecute = false }).WaitForExit();
+		return new X509Certificate2( pem + ".pfx", "");
+	}
+
+	// Reads a request's head and answers it.
+	static void Answer( Stream stream, string status, string body)
+	{
+		for ( StreamReader r = new StreamReader( stream); r.ReadLine().Length > 0; ) { }
+		byte[] reply = Encoding.UTF8.GetBytes( "HTTP/1.0 " + status + "\r\nContent-Length: " + body.Length + "\r\n\r\n" + body);
+		stream.Write( reply, 0, reply.Length);
+	}
 
 	RciSettings Saved()
 	{
@@ -277,16 +299,16 @@ public class AddinTests : IDisposable
 		TcpListener server = new TcpListener( IPAddress.Loopback, 0);
 		server.Start();
 		WebRequest.DefaultWebProxy = new WebProxy( "http://127.0.0.1:" + (( IPEndPoint ) server.LocalEndpoint).Port);
+		ServicePointManager.ServerCertificateValidationCallback = ( s, c, chain, errors) => c.GetCertHashString() == certificate.GetCertHashString();
+		// The proxy opens a tunnel, in which the server speaks TLS.
 		Task.Run( () =>
 		{
 			using ( TcpClient client = server.AcceptTcpClient())
-			using ( StreamReader r = new StreamReader( client.GetStream()))
+			using ( SslStream tls = new SslStream( client.GetStream()))
 			{
-				while ( r.ReadLine().Length > 0) { }
-				byte[] body = Encoding.UTF8.GetBytes( "<Updates>" + updates + "</Updates>");
-				byte[] head = Encoding.ASCII.GetBytes( "HTTP/1.0 " + status + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-				client.GetStream().Write( head, 0, head.Length);
-				client.GetStream().Write( body, 0, body.Length);
+				Answer( client.GetStream(), "200 Connection established", "");
+				tls.AuthenticateAsServer( certificate);
+				Answer( tls, status, "<Updates>" + updates + "</Updates>");
 			}
 		});
 		Button<ADXOlExplorerCommandBar>( "Check for Updates").Execute();
