@@ -43,7 +43,7 @@ static class Program
 						if ( ( int ) key.GetValue( "LoadBehavior", 0) == 3 && key.GetValue( "Assembly") != null)
 						{
 							ADXAddinModule module = ( ADXAddinModule ) LoadAddin( ( string ) key.GetValue( "Assembly")).CreateInstance( ( string ) key.GetValue( "Class"));
-							module.OnConnection( app);
+							Clicked( () => module.OnConnection( app));
 							addins.Add( module);
 						}
 
