@@ -86,7 +86,7 @@ namespace PelroVo
 			}
 		}
 
-		private void OnClickButton1(object sender)
+		private void OnClickReport(object sender)
 		{
 			AddinExpress.Outlook.SecurityManager securityMgr = new AddinExpress.Outlook.SecurityManager();
 			Outlook._Explorer activeExplorer = this.OutlookApp.ActiveExplorer();
@@ -140,7 +140,7 @@ namespace PelroVo
 			}
 		}
 
-		private void OnClickButton2(object sender)
+		private void OnClickInspectorReport(object sender)
 		{
 			AddinExpress.Outlook.SecurityManager securityMgr = new AddinExpress.Outlook.SecurityManager();
 			SpamSource.SpamSourceClass spamClass = new SpamSource.SpamSourceClass( _logpath, "766x390", componentGUID);
@@ -574,12 +574,12 @@ namespace PelroVo
 			object window = control.Context;
 			if ( window is Outlook.Explorer)
 			{
-				this.OnClickButton1( sender);
+				this.OnClickReport( sender);
 			}
 
 			if ( window is Outlook.Inspector)
 			{
-				this.OnClickButton2( sender);
+				this.OnClickInspectorReport( sender);
 			}
 
 			System.Runtime.InteropServices.Marshal.ReleaseComObject( window);

@@ -113,7 +113,7 @@ namespace PelroVo
 			this.ReportButton.Temporary = true;
 			this.ReportButton.TooltipText = "Click to report this message as spam to PelroVo";
 			this.ReportButton.UpdateCounter = 6;
-			this.ReportButton.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.OnClickButton1);
+			this.ReportButton.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.OnClickReport);
 			// 
 			// DropDown
 			// 
@@ -152,7 +152,7 @@ namespace PelroVo
 			this.InspCommandBarButton.Temporary = true;
 			this.InspCommandBarButton.TooltipText = "Click to report this message as spam to PelroVo";
 			this.InspCommandBarButton.UpdateCounter = 6;
-			this.InspCommandBarButton.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.OnClickButton2);
+			this.InspCommandBarButton.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.OnClickInspectorReport);
 			// 
 			// adxOutlookEvents
 			// 
