@@ -145,7 +145,7 @@ namespace PelroVo
 			AddinExpress.Outlook.SecurityManager securityMgr = new AddinExpress.Outlook.SecurityManager();
 			SpamSource.SpamSourceClass spamClass = new SpamSource.SpamSourceClass( _logpath, "766x390", componentGUID);
 			spamClass.SetAppName( "PelroVo");
-			Outlook._Inspector inspector = ( Outlook._Inspector ) this.OutlookApp.ActiveInspector();
+			Outlook._Inspector inspector = this.OutlookApp.ActiveInspector();
 			LogThis.Log.LogThis( "Retrieved Active Inspector", LogThis.eloglevel.lg_verbose);
 			Outlook._MailItem item = ( Outlook._MailItem ) inspector.CurrentItem;
 			LogThis.Log.LogThis( "Retrieved Current Mail Item", LogThis.eloglevel.lg_verbose);
@@ -153,7 +153,7 @@ namespace PelroVo
 			securityMgr.DisableOOMWarnings = true;
 			try
 			{
-				ArrayList processedItems = spamClass.ProcessSingleMessage( ( object ) item, AppSettings);
+				ArrayList processedItems = spamClass.ProcessSingleMessage( item, AppSettings);
 
 				LogThis.Log.LogThis( "Processed Single Mail Item", LogThis.eloglevel.lg_verbose);
 
@@ -165,7 +165,6 @@ namespace PelroVo
 					bool success = spamClass.SendSingleReport( processedItems, this.OutlookApp, AppSettings, AppSettings.address_list, false);
 					if ( success == true)
 					{
-						string message = "Single Message successfully reported";
 						if ( AppSettings.acknowledge == true)
 						{
 							AcknowledgeDlg acknDlg = new AcknowledgeDlg();
@@ -177,7 +176,7 @@ namespace PelroVo
 							}
 						}
 
-						LogThis.Log.LogThis( message, LogThis.eloglevel.lg_verbose);
+						LogThis.Log.LogThis( "Single Message successfully reported", LogThis.eloglevel.lg_verbose);
 
 						if ( AppSettings.post_process == 1)
 						{
@@ -348,18 +347,12 @@ namespace PelroVo
 
 		private void OnSettingsClicked(object sender)
 		{
-			RciSettings rciSettings;
-
-			{
-				RciSettings rciS = new RciSettings();
-				rciS.Entryid = this.AppSettings.entryid;
-				rciS.Storeid = this.AppSettings.storeid;
-				rciS.SentItems = this.AppSettings.sent_items;
-				rciS.PostProcess = this.AppSettings.post_process;
-				rciS.Acknowledge = this.AppSettings.acknowledge;
-
-				rciSettings = rciS;
-			}
+			RciSettings rciSettings = new RciSettings();
+			rciSettings.Entryid = this.AppSettings.entryid;
+			rciSettings.Storeid = this.AppSettings.storeid;
+			rciSettings.SentItems = this.AppSettings.sent_items;
+			rciSettings.PostProcess = this.AppSettings.post_process;
+			rciSettings.Acknowledge = this.AppSettings.acknowledge;
 
 			Options settingDlg = new Options( this.OutlookApp, rciSettings);
 
@@ -389,18 +382,12 @@ namespace PelroVo
 			{
 				string path = Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData) + "\\RCI\\";
 
-				RciSettings rciSettings;
-
-				{
-					RciSettings rciS = new RciSettings();
-					rciS.Entryid = current.entryid;
-					rciS.Storeid = current.storeid;
-					rciS.SentItems = current.sent_items;
-					rciS.PostProcess = current.post_process;
-					rciS.Acknowledge = current.acknowledge;
-
-					rciSettings = rciS;
-				}
+				RciSettings rciSettings = new RciSettings();
+				rciSettings.Entryid = current.entryid;
+				rciSettings.Storeid = current.storeid;
+				rciSettings.SentItems = current.sent_items;
+				rciSettings.PostProcess = current.post_process;
+				rciSettings.Acknowledge = current.acknowledge;
 
 				XmlSerializer rciser = new XmlSerializer( typeof( RciSettings));
 				System.IO.TextWriter tw = new System.IO.StreamWriter( path + "user.config");
